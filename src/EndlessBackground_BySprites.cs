@@ -30,7 +30,24 @@ public class EndlessBackground_BySprites : MonoBehaviour
 
 	private int rightIndex;
 
+	private void Start()
+	{
+		Initialize();
+		GeneratePool();
 
+		Restart.OnRestart += Reset;
+	}
+
+	private void OnDestroy()
+	{
+		Restart.OnRestart -= Reset;
+	}
+
+	private void Update()
+	{
+		if (cam.position.x + width + distanceToSwitch > rightTransform.position.x)
+			SwitchLastPart();
+	}
 
 
 

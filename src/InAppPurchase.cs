@@ -23,10 +23,12 @@ public class InAppPurchase : MonoBehaviour {
         // The subscription is made even on a duplicate instance that is being destroyed. OnDestroy
         // removes it again.
         PurchaseManager.OnPurchaseNonConsumable+=PurchaseManager_OnPurchaseNonConsumable;
+        PurchaseManager.OnPurchaseConsumable+=PurchaseManager_OnPurchaseNonConsumable;
     }
     void OnDestroy()
     {
         PurchaseManager.OnPurchaseNonConsumable-=PurchaseManager_OnPurchaseNonConsumable;
+        PurchaseManager.OnPurchaseConsumable-=PurchaseManager_OnPurchaseNonConsumable;
     }
     void PurchaseManager_OnPurchaseNonConsumable (UnityEngine.Purchasing.PurchaseEventArgs args)
     {
@@ -49,6 +51,13 @@ public class InAppPurchase : MonoBehaviour {
     }
     public static void BuyConsumable (ShopItem item)
     {
+        if (item.product == null)
+        {
+            return;
+        }
+        string prodCode = item.product.inAppCode;
+        instance.curItem = item;
+        PurchaseManager.instance.BuyConsumable (prodCode);
     }
     public static void BuyNonConsumable (ShopItem item)
     {

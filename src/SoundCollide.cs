@@ -14,7 +14,7 @@ public class SoundCollide : MonoBehaviour {
 		if(isAvailable)
 		{
 			isAvailable = false;
-			SoundManager.PlaySFX(SoundType.COIN_HIT_WOOD,true);
+			SoundManager.PlaySFX(SoundName.COIN_HIT_WOOD,true);
 			StartCoroutine("Cooldown");
 		}
 

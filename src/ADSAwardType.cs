@@ -1,0 +1,6 @@
+public enum ADSAwardType
+{
+    None,
+    DoubleSkulls,
+    Continue
+}

@@ -1,0 +1,5 @@
+public enum BackgroundBlockLayer
+{
+    Back,
+    Middle
+}

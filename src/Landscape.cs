@@ -1,0 +1,5 @@
+public enum Landscape
+{
+    Mountain,
+    Plain
+}

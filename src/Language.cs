@@ -1,0 +1,4 @@
+public enum Language
+{
+    English, Russuan, Chinese, Korean, Japanese, Spanish, French, German
+}

@@ -1,0 +1,5 @@
+public enum ObjectiveType
+{
+    Combo,
+    CollectSculls
+}

@@ -1,0 +1,6 @@
+public enum PlayerActualState
+{
+    Preparing,
+    Running,
+    Dead
+}

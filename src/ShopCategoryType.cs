@@ -1,0 +1,4 @@
+public enum ShopCategoryType
+{
+    showWindow, heroes, hats, weapons, boots, skills
+}

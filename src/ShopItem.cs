@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ShopItem : MonoBehaviour
+{
+    public ShopProduct product;
+
+    public void SuccessPurchase()
+    {
+        product.proceedPurchase();
+    }
+}

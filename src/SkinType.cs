@@ -1,0 +1,4 @@
+public enum SkinType
+{
+    Standart, Fireman, Cowboy, Knight, Nano
+}

@@ -1,0 +1,5 @@
+public enum TrickType
+{
+    Salto,
+    Chain
+}
