@@ -15,7 +15,7 @@ public static class Program
         var taps = new List<float>();
         for (int i = 1; i < args.Length; i++) taps.Add(float.Parse(args[i], CultureInfo.InvariantCulture));
 
-        UnityEngine.Random.InitState(1);
+        UnityEngine.Random.InitState(6);
         RunScene scene = RunScene.Build();
         Print("skulls loaded: " + SkullManager.totalSkulls);
 

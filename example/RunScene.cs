@@ -67,6 +67,7 @@ public class RunScene
         plankBox.center = new Vector3(0f, -0.25f, 3f);
         GameObject treeGroup = Pref("TreeGroup");
         treeGroup.AddComponent<UnityEngine.Rendering.SortingGroup>();
+        treeGroup.AddComponent<DisableOutsideCamera>().halfWidth = 10f;
         Child(treeGroup, "Sprite", Vector3.zero).AddComponent<SpriteRenderer>();
         GameObject terrain = Pref("EndlessTerrain");
         terrain.AddComponent<TerrainDisplayer>();
@@ -125,7 +126,6 @@ public class RunScene
         SkullManager skulls = m.AddComponent<SkullManager>();
         skulls.totalSkullsShared = Int();
         skulls.sessionSkullsShared = Int();
-        m.AddComponent<SkullsPool>().Set("skullPerf", skull).Set("poolCount", 20);
 
         s.rules = m.AddComponent<MeshRuleController>();
         s.rules.rules = new[] { Rule(Landscape.Mountain), Rule(Landscape.Plain) };
@@ -148,6 +148,7 @@ public class RunScene
         precipices.precipicePrefs = new[] { Pref("Precipice", "Precipice") };
         m.AddComponent<MeshAsyncWorker>();
         GameObject firstPlan = Child(m, "FirstPlan", Vector3.zero), thirdPlan = Child(m, "ThirdPlan", Vector3.zero);
+        Child(m, "SkullsPool", Vector3.zero).AddComponent<SkullsPool>().Set("skullPerf", skull).Set("poolCount", 20);
         TreeGroupPool treeGroups = m.AddComponent<TreeGroupPool>();
         treeGroups.sprites = new[] { new Sprite() };
         treeGroups.treeGroupPref = treeGroup;
@@ -175,6 +176,8 @@ public class RunScene
         MusicManager music = m.AddComponent<MusicManager>();
         music.menuSource = m.AddComponent<AudioSource>();
         music.gameSource = m.AddComponent<AudioSource>();
+        music.menuSource.clip = new AudioClip { name = "MenuMusic", length = 120f };
+        music.gameSource.clip = new AudioClip { name = "GameMusic", length = 120f };
         SoundManager sound = m.AddComponent<SoundManager>().Set("m_music", music);
         sound.source = m.AddComponent<AudioSource>();
         sound.clips = new[] { new AudioClip { name = "Jump" }, new AudioClip { name = "CoinHitWood" } };

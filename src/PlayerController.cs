@@ -25,7 +25,9 @@ public class PlayerController : MonoBehaviour
     public float gravity = 30f;
     public float saltoTime = 0.5f;
     public float deathDepth = 10f;
-    [Tooltip("Height above the feet the ground ray starts from: the highest step it climbs.")]
+    [Tooltip("Height of the pivot above the ground it stands on.")]
+    public float height = 0.7f;
+    [Tooltip("Height above the pivot the ground ray starts from: the highest step it climbs.")]
     public float rayHeight = 1f;
     public LayerMask groundMask;
 
@@ -59,13 +61,13 @@ public class PlayerController : MonoBehaviour
             pos.y += velocityY * dt;
         }
 
-        // Grounded it follows ground up to rayHeight below; in the air it lands once its feet reach the ground.
+        // Grounded it follows ground up to rayHeight below; in the air it lands once it comes down to height above the ground.
         RaycastHit hit;
         if (velocityY <= 0f
             && Physics.Raycast(pos + Vector3.up * rayHeight, Vector3.down, out hit, Mathf.Infinity, groundMask.value)
-            && hit.point.y >= pos.y - (grounded ? rayHeight : 0f))
+            && hit.point.y + height >= pos.y - (grounded ? rayHeight : 0f))
         {
-            pos.y = hit.point.y;
+            pos.y = hit.point.y + height;
             lastGroundY = pos.y;
             onChain = hit.collider.CompareTag("Chain");
             if (!grounded)

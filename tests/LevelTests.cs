@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using D = MeshRuleController.MeshDistance;
+using M = MeshRuleController;
 
 public class LevelTests : World
 {
@@ -15,14 +16,7 @@ public class LevelTests : World
 		return s;
 	}
 
-	static List<Transform> Kids(Transform p, string name)
-	{
-		var l = new List<Transform>();
-		for (int i = 0; i < p.childCount; i++)
-			if (p.GetChild(i).name == name + "(Clone)" && p.GetChild(i).gameObject.activeSelf) l.Add(p.GetChild(i));
-		return l;
-	}
-
+	static List<Transform> Kids(Transform p, string n) => Enumerable.Range(0, p.childCount).Select(p.GetChild).Where(c => c.name == n + "(Clone)" && c.gameObject.activeSelf).ToList();
 	static List<Vector3> V(float x0, float x1, float y) => new List<Vector3> { new Vector3(x0, y - 5, 0), new Vector3(x0, y, 0), new Vector3((x0 + x1) / 2, y, 0), new Vector3(x1, y, 0) };
 	static float[] Xs(IEnumerable<Transform> t) => t.Select(x => x.position.x).OrderBy(x => x).ToArray();
 	static void Near(Vector3 want, Vector3 got) => Assert.True(Vector3.Distance(want, got) < 0.01f, want + " != " + got);
@@ -87,16 +81,16 @@ public class LevelTests : World
 		Env(100, 100);
 		s.chains.Set("chanseToCreate", 100);
 		Transform m = s.managers.transform, trees = m.GetChild(0);
-		MeshRuleController.currentRule = s.rules.rules[1];
-		MeshRuleController._meshDistance = D.Null;
+		M.currentRule = s.rules.rules[1];
+		M._meshDistance = D.Null;
 		MeshAsyncWorker.CreateThings(V(60, 120, 1), g);
 		Host.Run(0.1f);
 		LetsSpaced(s, 60, 120, 15, 25);
 		Assert.Empty(Bridges(s).Concat(Kids(trees, "TreeGroup")).Concat(Kids(m, "Ribs")));
 		Assert.Single(Chains());
 		// Mountain: trees or ribs; a Small gap: a small bridge at the left edge.
-		MeshRuleController.currentRule = s.rules.rules[0];
-		MeshRuleController._meshDistance = D.Small;
+		M.currentRule = s.rules.rules[0];
+		M._meshDistance = D.Small;
 		MeshAsyncWorker.CreateThings(V(160, 220, 1), g);
 		Host.Run(0.1f);
 		Near(new Vector3(160, 0, 0), s.bridge.GetBridgesOfType("Small").Single(b => b.gameObject.activeSelf).position);
@@ -123,10 +117,10 @@ public class LevelTests : World
 		Assert.Same(d[1], s.difficulty.curDifficult);
 		for (int i = 0; i < 10; i++)
 		{
-			float gap = MeshRuleController.GetRandomDistance();
-			Assert.Equal(MeshRuleController._meshDistance == D.Jump ? 12f : MeshRuleController._meshDistance == D.Large ? 20f : -1, gap);
+			float gap = M.GetRandomDistance();
+			Assert.Equal(M._meshDistance == D.Jump ? 12 : M._meshDistance == D.Large ? 20 : -1, gap);
 		}
-		MeshRuleController.currentRule = s.rules.rules[1];
+		M.currentRule = s.rules.rules[1];
 		MeshAsyncWorker.CreateThings(V(0, 100, 1), Ground(0, 100, 1));
 		Host.Run(0.1f);
 		LetsSpaced(s, 0, 100, 30, 30);
@@ -145,7 +139,7 @@ public class LevelTests : World
 		Assert.All(Planks(), p => Assert.Equal(0f, p.position.y));
 		var sign = Signs(s).Single();
 		Assert.InRange(sign.position.x, 40, 60);
-		Near(new Vector3(sign.position.x, 1, 0), sign.position);
+		Assert.Equal(1, sign.position.y, 3);
 		Near(Vector3.up, sign.up);
 		s.bridge.CreateBridge(D.Jump, new Vector3(200, 1, 0));
 		Assert.Single(Bridges(s));
@@ -168,15 +162,16 @@ public class LevelTests : World
 	public void BridgePoolsRunDry()
 	{
 		var s = Level();
-		Ground(50, 1000, 1);
-		// No ground 40-60 before 70: no sign. Three signs in the pool; 30 planks: 10+10+7+3.
+		Ground(0, 50, 1).name = "Rock";
+		Ground(50, 1000, 1).transform.rotation = Quaternion.Euler(0, 0, 2);
+		// Not ground 40-60 before 70: no sign. Three signs in the pool; 30 planks: 10+10+7+3.
 		foreach (var (d, x) in new[] { (D.Large, 70), (D.Large, 200), (D.Medium, 300), (D.Medium, 400), (D.Small, 500), (D.Large, 600) })
 			s.bridge.CreateBridge(d, new Vector3(x, 1, 0));
 		Assert.Equal(new float[] { 70, 200, 300, 400, 500 }, Xs(Bridges(s)));
 		Assert.Equal(30, Planks().Length);
 		Assert.Equal(3, Planks().Count(p => p.position.x > 386));
 		Assert.Equal(3, Signs(s).Count);
-		Assert.All(Signs(s), w => Assert.InRange(w.position.x, 140, 360));
+		Assert.All(Signs(s), w => { Assert.InRange(w.position.x, 140, 360); Near(Quaternion.Euler(0, 0, 2) * Vector3.up, w.up); });
 	}
 
 	[Fact]
@@ -213,11 +208,7 @@ public class LevelTests : World
 		for (int i = 0; i < 5; i++) s.chains.Set("chanseToCreate", 0).CreateChain(V(0, 20, 0));
 		s.chains.Set("chanseToCreate", 100).CreateChain(V(1000, 1020, 0));
 		foreach (var (name, tag) in new[] { ("MeshPiece", "Bridge"), ("MeshPiece", "Chain"), ("Ground", "Untagged") })
-		{
-			g.name = name;
-			g.tag = tag;
-			s.chains.CreateChain(V(0, 20, 0));
-		}
+		{ g.name = name; g.tag = tag; s.chains.CreateChain(V(0, 20, 0)); }
 		g.name = "MeshPiece";
 		Ground(-5.5f, -4.5f, 2.5f);
 		Ground(4.5f, 5.5f, 2.5f);
@@ -278,9 +269,9 @@ public class LevelTests : World
 			Near(new Vector3(20, 2, z), t.position);
 			Assert.Equal(order, t.GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder);
 		}
-		e.CreateRibsLocation(0, 100, 1);
+		e.CreateRibsLocation(0, 10, 1);
 		var r = Kids(m, "Ribs").Single();
-		Assert.InRange(r.position.x, 5, 95);
+		Assert.Equal(5, r.position.x, 3);
 		Physics.Raycast(r.position + Vector3.up * 9, Vector3.down, out RaycastHit h);
 		Near(h.point, r.position);
 		Near(g.transform.up, r.up);
@@ -321,14 +312,14 @@ public class LevelTests : World
 		var cam = MainCamera();
 		Transform pool = new GameObject("Pool").transform, plan = new GameObject("Plan").transform;
 		plan.position = new Vector3(0, 0, 3);
-		var t = Wake(Add<TreeGenerator>().Set("treePrefs", new[] { Host.Prefab("Tree") }).Set("firstPlanParent", plan).Set("poolParent", pool).Set("poolCount", 12));
+		var t = Wake(Add<TreeGenerator>().Set("treePrefs", new[] { Host.Prefab("Tree") }).Set("firstPlanParent", plan).Set("poolParent", pool).Set("poolCount", 12).Set("minTreeLocationLenth", 45f).Set("maxTreeLocationLenth", 45f));
 		t.CreateTreeLocation(0, 40, 1);
 		Host.Run(0.5f);
 		var trees = Kids(plan, "Tree");
 		var xs = Xs(trees);
-		// Centred rows of 20-45, kept 5 inside 0..40, a tree every 3-5, one random height.
-		Assert.InRange(xs[0], 5, 10);
-		Assert.InRange(xs[^1], 25, 35);
+		// A centred row of 45 kept 5 inside 0..40, a tree every 3-5, one random height.
+		Assert.Equal(5, xs[0]);
+		Assert.InRange(xs[^1], 30, 35);
 		for (int i = 1; i < xs.Length; i++) Assert.InRange(xs[i] - xs[i - 1], 3, 5);
 		Assert.Single(trees.Select(x => x.position.y).Distinct());
 		Assert.InRange(trees[0].position.y, -4, 6);

@@ -7,6 +7,7 @@ using UnityEngine.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.Video;
 using Xunit;
+using static BackgroundBlockLayer;
 
 public class MiscTests : World
 {
@@ -15,9 +16,8 @@ public class MiscTests : World
 
     static GameObject Kid(Transform p, string n, float x = 0)
     {
-        var g = new GameObject(n);
-        g.transform.SetParent(p, false);
-        g.transform.localPosition = new Vector3(x, 0, 0);
+        var g = new GameObject(n); g.transform.SetParent(p, false);
+        g.transform.localPosition = Vector3.right * x;
         return g;
     }
 
@@ -25,7 +25,7 @@ public class MiscTests : World
     {
         var o = Console.Out; var w = new StringWriter(); Console.SetOut(w);
         try { a(); } finally { Console.SetOut(o); }
-        return w.ToString();
+        return w + "";
     }
 
     static GameObject Block(BackgroundBlockLayer l)
@@ -37,12 +37,12 @@ public class MiscTests : World
         return p;
     }
 
-    // [back, middle] layers at y 3 over one pool, camera at 0, started
+    // [back, middle] over one pool
     static BackgroundLayer[] Layers()
     {
         MainCamera();
-        Wake(Add<BackgroundPool>().Set("backPrefs", new[] { Block(BackgroundBlockLayer.Back) }).Set("middlePrefs", new[] { Block(BackgroundBlockLayer.Middle) }));
-        var r = new[] { BackgroundBlockLayer.Back, BackgroundBlockLayer.Middle }.Select(l =>
+        Wake(Add<BackgroundPool>().Set("backPrefs", new[] { Block(Back) }).Set("middlePrefs", new[] { Block(Middle) }));
+        var r = new[] { Back, Middle }.Select(l =>
         {
             var b = Add<BackgroundLayer>(l + "").Set("layer", l).Set("layerMaterial", new Material((Shader)null) { name = l + "" });
             b.transform.position = new Vector3(0, 3, 5);
@@ -62,7 +62,7 @@ public class MiscTests : World
     }
 
     [Fact]
-    public void BackgroundLayerRecyclesTheBlockLeavingTheView()
+    public void LayerRecyclesTheBlockLeavingTheView()
     {
         var mid = Layers()[1];
         var b = On(mid);
@@ -70,15 +70,14 @@ public class MiscTests : World
         Camera.main.transform.position = new Vector3(20, 0, -10);
         Host.Run(1.8f);
         Near(mid, W + 10, W + 30);
-        Assert.Same(b[1], On(mid)[0]);
-        Assert.Same(b[0], On(mid)[1]);
+        Assert.Equal(new[] { b[1], b[0] }, On(mid));
         Camera.main.transform.position = new Vector3(0, 0, -10);
         Restart.OnRestart();
         Near(mid, 5 - W, W + 10);
     }
 
     [Fact]
-    public void BackgroundBlocksTakeTheirLayersScaleDressingAndMaterial()
+    public void BlocksTakeTheirLayersScaleDressingMaterial()
     {
         var l = Layers();
         for (int i = 0; i < 2; i++)
@@ -86,16 +85,16 @@ public class MiscTests : World
             Assert.Equal(2, On(l[i]).Length);
             foreach (var b in On(l[i]))
             {
+                var t = b.transform;
                 Assert.StartsWith(l[i].name, b.name);
-                Assert.Equal(l[i].name, b.GetComponent<SpriteRenderer>().material.name);
-                Assert.Equal((i == 0 ? 0.6f : 1f, 3f), (b.transform.localScale.x, b.transform.position.y));
-                Assert.Equal((i == 0, i == 1), (b.transform.GetChild(0).gameObject.activeSelf, b.transform.GetChild(1).gameObject.activeSelf));
+                Assert.Equal((l[i].name, i == 0 ? 0.6f : 1f, i == 0, i == 1),
+                    (b.GetComponent<SpriteRenderer>().material.name, t.localScale.x, t.GetChild(0).gameObject.activeSelf, t.GetChild(1).gameObject.activeSelf));
             }
         }
     }
 
     [Fact]
-    public void EndlessSpritesMoveTheLeftPartRightReskinnedAndReturnOnRestart()
+    public void EndlessSpritesMoveLeftPartRightAndBackOnRestart()
     {
         var cam = MainCamera().transform;
         var mat = new Material((Shader)null);
@@ -119,7 +118,7 @@ public class MiscTests : World
     }
 
     [Fact]
-    public void ParallaxLayersFollowTheCameraAndVerticalStopsOutsideItsBand()
+    public void ParallaxFollowsCameraVerticalStopsOutsideBand()
     {
         var cam = MainCamera().transform; cam.position = new Vector3(0, -30, -10);
         var a = new GameObject("A").transform; a.position = new Vector3(1, 2, -0.5f);
@@ -128,19 +127,18 @@ public class MiscTests : World
         var pv = Add<ParallaxVertical>(); pv.layer = v; pv.smoothing = 60; Wake(pv);
         Host.Frame();
         cam.position = new Vector3(2, -40, -10); Host.Frame();
-        Assert.Equal(0, a.position.x, 3); Assert.Equal(4.5, a.position.y, 3); Assert.Equal(10, v.position.y, 3);
+        Assert.Equal(4.5, a.position.y, 3); Assert.Equal(10, v.position.y, 3);
         cam.position = new Vector3(2, 0, -10); Host.Frame();
-        Assert.Equal(-10, v.position.y, 3);
+        Assert.Equal(0, a.position.x, 3); Assert.Equal(-10, v.position.y, 3);
         cam.position = Restart.origCamPos = new Vector3(0, -30, -10);
         Restart.OnRestart(); Host.Frame();
         Assert.Equal((new Vector3(1, 2, -0.5f), Vector3.zero), (a.position, v.position));
     }
 
     [Fact]
-    public void MusicSwitchesAtOnceOrCrossFadesFromTheAudibleTrack()
+    public void MusicSwitchesOrCrossFadesFromAudibleTrack()
     {
-        var m = Add<MusicManager>();
-        AudioSource menu = m.menuSource = m.gameObject.AddComponent<AudioSource>(), game = m.gameSource = m.gameObject.AddComponent<AudioSource>();
+        var m = Add<MusicManager>(); AudioSource menu = m.menuSource = m.gameObject.AddComponent<AudioSource>(), game = m.gameSource = m.gameObject.AddComponent<AudioSource>();
         menu.clip = game.clip = new AudioClip { length = 100 };
         Wake(m); Host.Frame(); m.SetVolume(0.8f);
         m.PlayGame();
@@ -154,18 +152,20 @@ public class MiscTests : World
     }
 
     [Fact]
-    public void SoundEventSkipsWhilePlayingUnlessIgnoredAndIgnoresOutOfRange()
+    public void SoundEventSkipsWhilePlayingUnlessIgnored()
     {
         var e = Add<SoundEvent>(); var s = e.gameObject.AddComponent<AudioSource>();
-        Wake(e.Set("source", s).Set("clips", new[] { new AudioClip(), new AudioClip { length = 5 } }));
-        e.Play(0); e.Play(1); e.Play(2); Host.Run(1.1f);
+        Wake(e.Set("source", s).Set("clips", new[] { new AudioClip { length = 2 }, new AudioClip { length = 5 } }));
+        e.Play(0); e.Play(1); Host.Run(1.5f);
+        Assert.True(s.isPlaying);
+        Host.Run(1f);
         Assert.False(s.isPlaying);
-        e.Set("ignorePlaying", true).Play(0); e.Play(1); Host.Run(1.1f);
+        e.Set("ignorePlaying", true).Play(2); e.Play(0); e.Play(1); Host.Run(2.5f);
         Assert.True(s.isPlaying);
     }
 
     [Fact]
-    public void CollisionPlaysTheWoodHitOncePerCooldown()
+    public void CollisionPlaysWoodHitOncePerCooldown()
     {
         var sm = Add<SoundManager>(); var src = sm.source = sm.gameObject.AddComponent<AudioSource>();
         sm.clips = new[] { new AudioClip(), new AudioClip { length = 0.01f } }; Wake(sm);
@@ -190,34 +190,34 @@ public class MiscTests : World
         return p;
     }
 
-    static string Scene { get { return SceneManager.GetActiveScene().name; } }
+    static string Scene => SceneManager.GetActiveScene().name;
 
     [Fact]
-    public void CutsceneSkipsOnTapOnlyAfterTheDelayAndLoadsTheRunOnce()
+    public void CutsceneTapSkipsAfterDelayLoadingOnce()
     {
         var p = Cut("ru_RU.UTF-8", 10);
         Assert.Equal("ru", p.clip.name);
         Input.Tap(); Host.Frame();
         Assert.Equal("", Scene);
         Host.Run(3f);
-        var log = Out(() => { Input.Tap(); Host.Run(1f); });
+        var log = Out(() => { Input.Tap(); Host.Frame(); Input.Tap(); Host.Run(1f); });
         Assert.Equal(("Skeleton_Run", false), (Scene, p.isPlaying));
         Assert.Equal(2, log.Split("Scene loaded").Length);
     }
 
     [Fact]
-    public void CutsceneInOtherLanguagesIsEnglishAndLoadsAtClipEndAfterTheDelay()
+    public void CutsceneEnglishLoadsAtClipEndAfterDelay()
     {
         var p = Cut("de_DE", 1);
         Assert.Equal("en", p.clip.name);
         Host.Run(2f);
         Assert.Equal("", Scene);
-        Host.Run(1.1f);
-        Assert.Equal("Skeleton_Run", Scene);
+        var log = Out(() => Host.Run(2f));
+        Assert.Equal(("Skeleton_Run", 2), (Scene, log.Split("Scene loaded").Length));
     }
 
     [Fact]
-    public void SpineStateSetsTrackZeroAndKnifeThrowGoesBackToIdle()
+    public void SpineStateSetsTrackAndThrowEndsInIdle()
     {
         var s = Add<SkeletonAnimation>(); s.gameObject.AddComponent<AnimationMixTest>(); var an = s.gameObject.AddComponent<Animator>(); Wake(s);
         var d = ScriptableObject.CreateInstance<SpineStateDetector>(); d.animationName = "Jump"; d.speed = 2; d.loop = false;
@@ -234,7 +234,7 @@ public class MiscTests : World
     }
 
     [Fact]
-    public void HuePickerPassesTheHueOnAndBroadcastsDrags()
+    public void HuePickerPassesHueAndBroadcastsDrags()
     {
         var top = Add<Probe>(); var k = Kid(top.transform, "P").AddComponent<Probe>(); var sib = Kid(top.transform, "S").AddComponent<Probe>();
         k.gameObject.AddComponent<ColorHuePicker>(); Wake(top);
@@ -245,7 +245,7 @@ public class MiscTests : World
     }
 
     [Fact]
-    public void ColorReceiverPrintsTheColoursHex()
+    public void ColorReceiverPrintsHex()
     {
         MainCamera();
         var r = Wake(Add<ExampleColorReceiver>());
@@ -254,7 +254,7 @@ public class MiscTests : World
     }
 
     [Fact]
-    public void MaterialFactoryCachesNamedMaterialsUntilDisposed()
+    public void MaterialsCachedNamedUntilDisposed()
     {
         var f = new MaterialFactory(); var m = f.Get("Unlit/Color");
         Assert.Same(m, f.Get("Unlit/Color")); Assert.NotSame(m, f.Get("Unlit/Texture"));
@@ -267,28 +267,28 @@ public class MiscTests : World
     }
 
     [Fact]
-    public void MaterialFactoryThrowsOnAMissingShader()
+    public void MissingShaderThrows()
     {
         Assert.Throws<ArgumentException>(() => new MaterialFactory().Get("Hidden/Nope"));
     }
 
     [Fact]
-    public void WheelSpinsOnArrowsAndSetsClampedMotionAmount()
+    public void WheelSpinsSettingClampedMotion()
     {
         var w = Add<ExampleWheelController>(); w.gameObject.AddComponent<Rigidbody>(); w.acceleration = 60;
         var r = w.motionVectorRenderer = w.gameObject.AddComponent<MeshRenderer>();
         Wake(w); Host.Frame();
-        int id = Shader.PropertyToID("_MotionAmount");
+        Func<float> mo = () => r.material.GetFloat(Shader.PropertyToID("_MotionAmount"));
         Input.Hold(KeyCode.UpArrow, true); Host.Run(0.25f);
-        Assert.Equal(0.14, r.material.GetFloat(id), 2);
+        Assert.Equal(0.14, mo(), 2);
         Host.Run(1f);
-        Assert.Equal(0.25f, r.material.GetFloat(id));
+        Assert.Equal(0.25f, mo());
         Input.Hold(KeyCode.UpArrow, false); Input.Hold(KeyCode.DownArrow, true); Host.Run(4f);
-        Assert.Equal(-0.25f, r.material.GetFloat(id));
+        Assert.Equal(-0.25f, mo());
     }
 
     [Fact]
-    public void CoinPickupLeavesTheTerrainPoolWhenTouched()
+    public void CoinLeavesTerrainPoolWhenTouched()
     {
         var t = Add<TerrainDisplayer>(); t.enabled = false; Wake(t);
         var coin = Add<CoinPickup>(); coin.gameObject.AddComponent<BoxCollider>().isTrigger = true;

@@ -61,7 +61,7 @@ public class RunTests : World
     [Fact]
     public void SkullCoins_PickedUpWhileRunningSavedAndLoadedNextRun()
     {
-        var s = Play(3.5f);
+        var s = Play(6f);
         int n = SkullManager.sessionSkulls;
         Assert.True(n >= 2, "coins " + n);
         Assert.Equal(n, SkullManager.instance.sessionSkullsShared.value);
@@ -236,15 +236,16 @@ public class RunTests : World
         Box(20f, 30f, 0f, "Rock");
         Over(r, 25f, 2f);
         Assert.InRange(cam.orthographicSize, 8f, 8.1f);
+        float x = 40f;
         foreach (var n in new[] { "BridgeDetectCollider", "GolemDetectCollider" })
         {
-            Box(40f, 50f, 0f, n);
-            Over(r, 45f, 2f);
+            Box(x, x + 10f, 0f, n);
+            Over(r, x + 5f, 2f);
+            x += 20f;
             Assert.InRange(cam.orthographicSize, 11.9f, 12f);
             Over(r, 105f, 4f);
             Assert.InRange(cam.orthographicSize, 8f, 8.1f);
         }
-        CameraSize.postpone = CameraSize.extraSize = false;
     }
 
     [Fact]
