@@ -24,7 +24,7 @@ namespace UnityEngine
         internal static void Clear() { timeExact = 0; deltaTime = smoothDeltaTime = 0; frameCount = 0; }
     }
 
-    public enum KeyCode { None, Space, Return, Escape, Alpha0, Alpha1, Alpha2, UpArrow, DownArrow, LeftArrow, RightArrow }
+    public enum KeyCode { None, Space, Alpha1, UpArrow, DownArrow }
 
     public static class Input
     {
@@ -139,7 +139,6 @@ namespace UnityEngine
     public class WWW
     {
         public string text { get; }
-        public string error { get; }
 
         public WWW(string url)
         {
@@ -151,7 +150,7 @@ namespace UnityEngine
                 else
                     text = File.ReadAllText(url.StartsWith("file://") ? url.Substring(7) : url);
             }
-            catch (Exception e) { text = ""; error = e.Message; }
+            catch (Exception) { text = ""; }
         }
     }
 

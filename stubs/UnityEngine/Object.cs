@@ -178,7 +178,6 @@ namespace UnityEngine
             get { return m_enabled; }
             set { if (m_enabled == value) return; m_enabled = value; Host.RefreshComponent(this); }
         }
-        public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
