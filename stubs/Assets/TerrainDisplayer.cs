@@ -26,8 +26,6 @@ public class TerrainDisplayer : MonoBehaviour
 
     private void Awake()
     {
-        // Each terrain instance keeps its own pieces.
-        PrefabManager = new PrefabManager();
         nextX = transform.position.x;
         firstPiece = true;
     }
