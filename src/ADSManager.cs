@@ -97,6 +97,7 @@ public class ADSManager : MonoBehaviour
         if (!isAvailable)
             return;
 
+        awardType = ADSAwardType.None;
         ShowRewardedVideo(true);
     }
 

@@ -113,7 +113,7 @@ public class BackgroundBlock : MonoBehaviour
 
         float x = cam.ViewportToWorldPoint(Vector3.one).x;
 
-        float halfsize = transform.position.x - leftPoint.position.x;
+        float halfsize = (transform.position.x - leftPoint.position.x) / transform.localScale.x;
 
         Vector3 newPos = transform.position;
         newPos.x = x + halfsize;

@@ -61,9 +61,8 @@ public class CameraSize : MonoBehaviour
         float size = GetSize();
         big = true;
         
-        // The exit test uses maxSize even when the target is maxSize + 4. Lerp never lands exactly
-        // on its target, hence the 0.05 margin.
-        while (cam.orthographicSize < maxSize - 0.05f)
+        // Lerp never lands exactly on its target, hence the 0.05 margin.
+        while (cam.orthographicSize < size - 0.05f)
         {
             cam.orthographicSize = Mathf.Lerp (cam.orthographicSize, size, Time.deltaTime * smoothing);
             yield return null;

@@ -34,6 +34,8 @@ public class ObjectiveManager : MonoBehaviour
             {
                 objective.complete = true;
                 SkullManager.Save(SkullManager.totalSkulls + objective.award);
+                // Save shows the stored total; the shown session value keeps this run's pickups.
+                SkullManager.instance.sessionSkullsShared.value = SkullManager.totalSkulls + SkullManager.sessionSkulls;
             }
         }
     }

@@ -25,6 +25,7 @@ public class ParallaxVertical : MonoBehaviour
 	{
 		cam = Camera.main.transform;
 		oldCamPosition = cam.position;
+		oldCamPosition.y = Mathf.Clamp(oldCamPosition.y, heightToStopEffectDown, heightToStopEffectUp);
 
 		originalPos = layer.position;
 
@@ -59,6 +60,7 @@ public class ParallaxVertical : MonoBehaviour
 	private void Reset()
 	{
 		oldCamPosition = Restart.origCamPos;
+		oldCamPosition.y = Mathf.Clamp(oldCamPosition.y, heightToStopEffectDown, heightToStopEffectUp);
 		// Restores the world position, whereas Update works in local space.
 		layer.position = originalPos;
 	}

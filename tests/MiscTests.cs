@@ -64,8 +64,9 @@ public class MiscTests : World
     [Fact]
     public void LayerRecyclesTheBlockLeavingTheView()
     {
-        var mid = Layers()[1];
+        var l = Layers(); var mid = l[1];
         var b = On(mid);
+        Near(l[0], 5 - W, W + 6);
         Near(mid, 5 - W, W + 10);
         Camera.main.transform.position = new Vector3(20, 0, -10);
         Host.Run(1.8f);
@@ -133,6 +134,18 @@ public class MiscTests : World
         cam.position = Restart.origCamPos = new Vector3(0, -30, -10);
         Restart.OnRestart(); Host.Frame();
         Assert.Equal((new Vector3(1, 2, -0.5f), Vector3.zero), (a.position, v.position));
+    }
+
+    [Fact]
+    public void ParallaxVerticalStandsStillWithCameraOutsideBand()
+    {
+        MainCamera().transform.position = Restart.origCamPos = new Vector3(0, 4, -10);
+        var v = new GameObject("V").transform;
+        var pv = Add<ParallaxVertical>(); pv.layer = v; pv.smoothing = 60; Wake(pv);
+        Host.Frame();
+        Assert.Equal(0, v.position.y, 3);
+        Restart.OnRestart(); Host.Frame();
+        Assert.Equal(0, v.position.y, 3);
     }
 
     [Fact]

@@ -135,6 +135,7 @@ public class RunTests : World
         Assert.True(o[0].complete);
         Assert.Equal(55, SkullManager.totalSkulls);
         Assert.Equal(55, PlayerPrefs.GetInt("SKULLS"));
+        Assert.Equal(55 + 11, SkullManager.instance.sessionSkullsShared.value);
         SkullManager.instance.AddSkulls(20);
         Assert.Equal(11, o[0].curState);
         Assert.Equal(55, SkullManager.totalSkulls);
@@ -231,7 +232,7 @@ public class RunTests : World
         var (cam, r) = Zoom();
         Ground(-3f, 3f, 0f).transform.eulerAngles = new Vector3(0f, 0f, -50f);
         Over(r, 0f, 2f);
-        Assert.True(cam.orthographicSize > 12.05f, "wall " + cam.orthographicSize);
+        Assert.InRange(cam.orthographicSize, 15.9f, 16f);
         Over(r, 105f, 4f);
         Box(20f, 30f, 0f, "Rock");
         Over(r, 25f, 2f);

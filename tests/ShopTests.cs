@@ -196,6 +196,7 @@ public class ShopTests : World
         Assert.Equal(0, ev.cont);
         Host.Frame();
         a.ShowUnskippedVideo(ADSAwardType.DoubleSkulls);
+        a.ShowSkippedVideo();
         a.HandleShowResult(ShowResult.Skipped);
         a.RemoveADS();
         a.ShowUnskippedVideo(ADSAwardType.Continue);
