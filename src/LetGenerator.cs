@@ -123,13 +123,17 @@ public class LetGenerator : MonoBehaviour
         float left = cam.ViewportToWorldPoint(Vector3.zero).x;
         float right = cam.ViewportToWorldPoint(Vector3.one).x;
 
+        Deactivate(x => x >= left && x <= right);
+    }
+
+    /// <summary>Frees every let whose x passes the test.</summary>
+    private void Deactivate(System.Predicate<float> free)
+    {
         foreach (List<GameObject> lets in pool.Values)
         {
             foreach (GameObject let in lets)
             {
-                float x = let.transform.position.x;
-
-                if (x >= left && x <= right)
+                if (free(let.transform.position.x))
                     let.SetActive(false);
             }
         }
@@ -145,23 +149,12 @@ public class LetGenerator : MonoBehaviour
 
             float left = Camera.main.ViewportToWorldPoint(Vector3.zero).x;
 
-            foreach (List<GameObject> lets in pool.Values)
-            {
-                foreach (GameObject let in lets)
-                {
-                    if (let.transform.position.x < left)
-                        let.SetActive(false);
-                }
-            }
+            Deactivate(x => x < left);
         }
     }
 
     private void Reset()
     {
-        foreach (List<GameObject> lets in pool.Values)
-        {
-            foreach (GameObject let in lets)
-                let.SetActive(false);
-        }
+        Deactivate(x => true);
     }
 }
