@@ -61,8 +61,7 @@ public class ChainSearcher : MonoBehaviour
 
     private void SearchChain()
     {
-        if (Physics.Raycast(myTransform.position, Vector3.down, out hit))
-            if (hit.transform.name == "Physic") Found(); else Lost();
+        if (Physics.Raycast(myTransform.position, Vector3.down, out hit) && hit.transform.name == "Physic") Found(); else Lost();
     }
 
     private void Found()

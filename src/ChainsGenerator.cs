@@ -169,9 +169,8 @@ public class ChainsGenerator : MonoBehaviour
         Vector3 dir = pointB - pointA;
 
         RaycastHit[] hits;
-        // The ray runs maxLength, not the chain length. A 10-unit chain is checked 50 along that
-        // line, so terrain past the end point also rejects it.
-        if ((hits = Physics.RaycastAll(pointA, dir, maxLength)).Length > 0)
+        // The ray stops at the end point, so terrain past it does not reject the chain.
+        if ((hits = Physics.RaycastAll(pointA, dir, dir.magnitude)).Length > 0)
         {
             for (int i = 0; i < hits.Length; i++)
             {

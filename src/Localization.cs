@@ -201,7 +201,8 @@ public class Localization : MonoBehaviour
 		{
 			Load();
 		}
-		int length = langWords.Length; 
+		// While an online download is still running there are no words yet, so the ID comes back.
+		int length = langWords == null ? 0 : langWords.Length; 
 		for (int i = 0; i < length; i++)
 		{
 			// Linear search, so with duplicate IDs the first row wins. An unknown ID is returned

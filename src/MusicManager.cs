@@ -12,6 +12,7 @@ public class MusicManager : MonoBehaviour {
 	public float transitionDuration = 1f;
 	public void PlayMenu()
 	{
+		StopCoroutine("PlayGameAsync");
 		// Cross-fades only when the game track is audible; otherwise switches instantly.
 		if(gameSource.isPlaying)
 			StartCoroutine("PlayMenuAsync");
@@ -22,6 +23,7 @@ public class MusicManager : MonoBehaviour {
 	}
 	public void PlayGame()
 	{
+		StopCoroutine("PlayMenuAsync");
 		if(menuSource.isPlaying)
 			StartCoroutine("PlayGameAsync");
 		else

@@ -8,8 +8,7 @@ public class SkullsPool : MonoBehaviour {
     private GameObject skullPerf;
 
     /// <summary>
-    /// Shared by all instances; a second component's Awake still rebuilds it, replacing the first
-    /// set.
+    /// Built by the singleton's Awake; a duplicate component leaves it alone.
     /// </summary>
     private static GameObject[] pool; 
 
@@ -26,10 +25,9 @@ public class SkullsPool : MonoBehaviour {
         else
         {
             Destroy(this);
+            return;
         }
 
-        // Runs even on a duplicate that destroyed itself, so the pool and restart hook are created
-        // per component.
         GeneratePool();
 
         Restart.OnRestart += Reset;        

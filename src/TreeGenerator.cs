@@ -144,7 +144,7 @@ public class TreeGenerator : MonoBehaviour
 
     /// <summary>
     /// Places one tree per frame, spaced randomly along x. A tree is placed before the endX check,
-    /// so at least one is always placed.
+    /// so at least one is placed unless the pool has no free tree, which ends the run.
     /// </summary>
     private IEnumerator CreatePlanAsync(float endX)
     {
@@ -153,6 +153,12 @@ public class TreeGenerator : MonoBehaviour
         while (true)
         {
             GameObject tree = GetAvailable();
+            if (tree == null)
+            {
+                coroutineWork = false;
+
+                yield break;
+            }
             tree.transform.position = position;
             tree.transform.SetParent(firstPlanParent);
             tree.gameObject.SetActive(true);

@@ -331,6 +331,12 @@ public class LevelTests : World
 		cam.transform.position = new Vector3(56 + 5 * 16f / 9f, 0, -10);
 		Host.Run(2.1f);
 		Assert.Equal((0, 12), (plan.childCount, pool.childCount));
+		// A dry pool ends a row without blocking the next one once trees are free.
+		var one = Wake(Add<TreeGenerator>().Set("treePrefs", new[] { Host.Prefab("Tree") }).Set("firstPlanParent", plan).Set("poolParent", pool));
+		one.CreateTreeLocation(0, 40, 1); one.CreateTreeLocation(0, 40, 1);
+		Restart.OnRestart?.Invoke();
+		one.CreateTreeLocation(0, 40, 1);
+		Assert.Equal(1, plan.childCount);
 	}
 
 	[Fact]

@@ -60,6 +60,7 @@ public class LocalizationTests : World
         {
             File.WriteAllText(file, Csv.Replace("Annyeong", "Online"));
             Loc(file);
+            Assert.Equal("hi", Localization.instance.GetWord("hi"));
             Host.Frame();
             Assert.Equal("Online", Localization.instance.GetWord("hi"));
             Host.Reset();

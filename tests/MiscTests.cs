@@ -162,6 +162,9 @@ public class MiscTests : World
         Assert.Equal((0.8f, false), (menu.volume, game.isPlaying));
         m.PlayGame(); Host.Run(1.1f);
         Assert.Equal((0.8f, false, true), (game.volume, menu.isPlaying, game.isPlaying));
+        // Back to the game while the menu fades in: the menu fade no longer stops the game track.
+        m.PlayMenu(); Host.Run(0.5f); m.PlayGame(); Host.Run(1.1f);
+        Assert.Equal((0.8f, false, true), (game.volume, menu.isPlaying, game.isPlaying));
     }
 
     [Fact]
