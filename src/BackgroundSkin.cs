@@ -8,9 +8,9 @@ public class BackgroundSkin : MonoBehaviour {
     public GameObject[] skins;
     private GameObject skin;
     // int of random prefab
-    private int rIndex;
+    private int randomIndex;
     // bool for flip
-    private bool rBool;
+    private bool flip;
 
     private void Start()
     {
@@ -25,10 +25,10 @@ public class BackgroundSkin : MonoBehaviour {
     {
         if (skin)
             Destroy(skin);
-        rIndex = Random.Range(0, skins.Length);
-        skin = Instantiate(skins[rIndex], transform);
-        rBool = Random.Range(0, 2) == 0 ? true : false;
-        skin.GetComponent<SpriteRenderer>().flipX = rBool;
+        randomIndex = Random.Range(0, skins.Length);
+        skin = Instantiate(skins[randomIndex], transform);
+        flip = Random.Range(0, 2) == 0 ? true : false;
+        skin.GetComponent<SpriteRenderer>().flipX = flip;
 		// This writes to the shared material asset, so every skin using it changes too.
 		backgroundLayerMaterial.SetColor("_Color", defaultBackColor);
 		skin.GetComponent<SpriteRenderer>().material = backgroundLayerMaterial;

@@ -58,9 +58,9 @@ public class CameraSizeRaycaster : MonoBehaviour
         // degrees counts.
         if(Vector3.Angle(hit.normal, Vector3.up) > minAngleToPostpone)
         {
-            float angel = Vector3.Angle(hit.normal, Vector3.right); // стена или отвес
+            float angle = Vector3.Angle(hit.normal, Vector3.right); // стена или отвес
             // A normal within 75 degrees of +x asks for the extra zoom.
-            if (angel < 75)
+            if (angle < 75)
                 CameraSize.extraSize = true;
 
             CameraSize.postpone = true;

@@ -240,12 +240,12 @@ public class Chain : MonoBehaviour
     /// Vertices must come in pairs along the strip. Pairs i and i+2 form the triangles (i, i+1,
     /// i+3) and (i+3, i+2, i). Four vertices give 6 indices.
     /// </summary>
-    private List<int> GetMeshTriangles(List<Vector3> planeVerticies)
+    private List<int> GetMeshTriangles(List<Vector3> planeVertices)
     {
         List<int> triangles = new List<int>();
-        for (int i = 0; i < planeVerticies.Count; i += 2)
+        for (int i = 0; i < planeVertices.Count; i += 2)
         {
-            if (i + 3 > planeVerticies.Count)
+            if (i + 3 > planeVertices.Count)
                 break;
 
             triangles.Add(i);
@@ -282,11 +282,11 @@ public class Chain : MonoBehaviour
 
         // For example, a 30-unit chain with a 256-pixel-wide texture gives materialWidth 25.6, so
         // u = x / 25.6.
-        float horiLenght = Vector3.Distance(leftPoint, rightPoint) / 3f; // wrapped around verticly every 3 (Allows for seemless texture)
+        float horiLength = Vector3.Distance(leftPoint, rightPoint) / 3f; // wrapped around verticly every 3 (Allows for seemless texture)
         float vertLength = 1;
 
         materialHeight /= vertLength;
-        materialWidth /= horiLenght;
+        materialWidth /= horiLength;
 
         for (int i = 0; i < vertices.Count; i++)
         {

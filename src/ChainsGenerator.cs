@@ -200,17 +200,17 @@ public class ChainsGenerator : MonoBehaviour
     {
         int chainCount = chainPool.Count;
         float borderLine = cam.ViewportToWorldPoint(Vector3.zero).x;
-        float nextlPoint;
+        float rightX;
         Chain chain;
 
         for (int i = 0; i < chainCount; i++)
         {
             chain = chainPool[i];
-            nextlPoint = chain.rightPoint.x;
+            rightX = chain.rightPoint.x;
 
             // At most one chain is removed per pass. Returning right away also avoids indexing
             // past the shortened list.
-            if (borderLine > nextlPoint)
+            if (borderLine > rightX)
             {
                 chainPool.Remove(chain);
                 Destroy(chain.gameObject);

@@ -15,7 +15,7 @@ public class CutSceneController : MonoBehaviour {
 
 	[Space(6)]
 	public float timeToAllowSkip = 3f;
-	bool allowToScip;
+	bool allowToSkip;
 	bool sceneIsLoading;
 
 	// Start is called before the first frame update
@@ -40,7 +40,7 @@ public class CutSceneController : MonoBehaviour {
 	void Update () {
 		// Taps and the end of the video are ignored until the skip delay passes. sceneIsLoading
 		// makes LoadScene run only once.
-		if (allowToScip) {
+		if (allowToSkip) {
 			if (Input.GetMouseButtonDown (0) && !sceneIsLoading) {
 				sceneIsLoading = true;
 				audioSource.Stop ();
@@ -60,6 +60,6 @@ public class CutSceneController : MonoBehaviour {
 
 	IEnumerator WaitToSkip () {
 		yield return new WaitForSeconds (timeToAllowSkip);
-		allowToScip = true;
+		allowToSkip = true;
 	}
 }

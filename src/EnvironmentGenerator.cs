@@ -25,13 +25,13 @@ public class EnvironmentGenerator : MonoBehaviour
         {
             // Both planes are centred on the span at height y0. A span from 10 to 30 gives x 20.
             // Their pooled z is kept.
-            float pos_X = (startX + endX) / 2;
+            float posX = (startX + endX) / 2;
 
             GameObject firstPlane = TreeGroupPool.instance.GetFirstPlan();
             firstPlane.transform.SetParent(firstPlanParent);
 
             Vector3 temp = firstPlane.transform.position;
-            temp.x = pos_X;
+            temp.x = posX;
             temp.y = y0;
             firstPlane.transform.position = temp;
 
@@ -42,7 +42,7 @@ public class EnvironmentGenerator : MonoBehaviour
             thirdPlane.transform.SetParent(thirdPlanParent);
 
             temp = thirdPlane.transform.position;
-            temp.x = pos_X;
+            temp.x = posX;
             temp.y = y0;
             thirdPlane.transform.position = temp;
 

@@ -59,8 +59,8 @@ public class RibsGenerator : MonoBehaviour
 
         startX += indent;
         endX -= indent;
-        float pos_X = Random.Range(startX, endX);
-        ribsPos = GetMeshPosition(pos_X, y0);
+        float posX = Random.Range(startX, endX);
+        ribsPos = GetMeshPosition(posX, y0);
         // Zero means the ray missed terrain. The pooled object stays inactive and can be reused.
         if (ribsPos == Vector3.zero) return;
 
