@@ -27,7 +27,7 @@ public class BackgroundSkin : MonoBehaviour {
             Destroy(skin);
         randomIndex = Random.Range(0, skins.Length);
         skin = Instantiate(skins[randomIndex], transform);
-        flip = Random.Range(0, 2) == 0 ? true : false;
+        flip = Random.Range(0, 2) == 0;
         skin.GetComponent<SpriteRenderer>().flipX = flip;
 		// This writes to the shared material asset, so every skin using it changes too.
 		backgroundLayerMaterial.SetColor("_Color", defaultBackColor);

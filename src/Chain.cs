@@ -291,10 +291,6 @@ public class Chain : MonoBehaviour
         for (int i = 0; i < vertices.Count; i++)
         {
             Vector3 currentPoint = vertices[i];
-            Vector3 previousPoint = Vector3.zero;
-
-            if (i > 0)
-                previousPoint = vertices[i - 1];
 
             float YVal = currentPoint.y / materialHeight;
             float XVal = currentPoint.x / materialWidth;

@@ -68,18 +68,10 @@ public class Donation : MonoBehaviour
     #region Работа с сохранениями.
     private void Load()
     {
-        string _bootsSkin;
-        string _headSkin;
-        string _weaponSkin;
-
         // A missing key falls back to "Standart".
-        _bootsSkin = PlayerPrefs.GetString("BOOTS", "Standart");
-        _headSkin = PlayerPrefs.GetString("HEAD", "Standart");
-        _weaponSkin = PlayerPrefs.GetString("WEAPON", "Standart");
-
-        m_bootsSkin = ParseSkinType(_bootsSkin);
-        m_headSkin = ParseSkinType(_headSkin);
-        m_weaponSkin = ParseSkinType(_weaponSkin);
+        m_bootsSkin = ParseSkinType(PlayerPrefs.GetString("BOOTS", "Standart"));
+        m_headSkin = ParseSkinType(PlayerPrefs.GetString("HEAD", "Standart"));
+        m_weaponSkin = ParseSkinType(PlayerPrefs.GetString("WEAPON", "Standart"));
 
         Initialize();
         if (OnSkinChanged != null) { OnSkinChanged(); }

@@ -28,8 +28,7 @@ public class FirstPlanObjectsGenerator : MonoBehaviour
         #region Рандом на создание объекта.
         // rand is 0..100 inclusive and spawns when rand <= chanceToCreate, so a chance of 30
         // spawns on 31 of 101 values.
-        int rand;
-        rand = UnityEngine.Random.Range(0, 101);
+        int rand = Random.Range(0, 101);
         if (rand > chanceToCreate) { return; }
         #endregion
 
@@ -48,7 +47,7 @@ public class FirstPlanObjectsGenerator : MonoBehaviour
         // object is removed per frame.
         foreach (var item in pool)
         {
-            if (cam.ViewportToWorldPoint(new Vector3(0, 0, 0)).x > item.transform.position.x + width)
+            if (cam.ViewportToWorldPoint(Vector3.zero).x > item.transform.position.x + width)
             {
                 pool.Remove(item);
                 Destroy(item);

@@ -47,7 +47,7 @@ public class PrecipiceManager : MonoBehaviour
         created.transform.position = _position;
         // Resets to identity so the prefab's own rotation is dropped. The mirrored cliff is then
         // turned 180° around Y to face the other segment edge.
-        created.transform.rotation = new Quaternion(0, 0, 0, 1);
+        created.transform.rotation = Quaternion.identity;
 
         if (mirrored)
         {

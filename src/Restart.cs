@@ -97,7 +97,7 @@ public class Restart : MonoBehaviour
 		player.GetComponent<PlayerController>().Reset();
 		player.position = playerStartPoint.position;
 		player.GetComponent<PlayerController>().skin.localEulerAngles = new Vector3(0, 90f, 0);
-		player.rotation = new Quaternion(0f, 0f, 0f, 1f);
+		player.rotation = Quaternion.identity;
         aliveSkin.SetActive(true);
         deathScript.Reset();
 

@@ -48,7 +48,7 @@ public class TreeGroupPool : MonoBehaviour
             sprite.sprite = sprites[i % sprites.Length];
             // The int upper bound is exclusive, so each object has an even chance of being
             // flipped.
-            sprite.flipX = Random.Range(0, 2) == 0 ? true : false;
+            sprite.flipX = Random.Range(0, 2) == 0;
 
             pool[i].gameObject.SetActive(false);
         }
